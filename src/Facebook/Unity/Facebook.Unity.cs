@@ -1,0 +1,21 @@
+namespace Facebook.Unity
+{
+    using System;
+    using UnityEngine;
+
+    public sealed partial class FB : ScriptableObject
+    {
+        internal abstract class CompiledFacebookLoader : MonoBehaviour
+        {
+            public void Start()
+            {
+                // The instance is published before the loaded callback so the callback can use FB.
+                // Only this component is destroyed, not its GameObject.
+                global::Facebook.Unity.FB.facebook = FBGameObject.Facebook;
+                global::Facebook.Unity.FB.OnDLLLoadedDelegate();
+                global::Facebook.Unity.FB.LogVersion();
+                UnityEngine.Object.Destroy(this);
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class LoseTrigger : MonoBehaviour
+{
+    private void OnTriggerEnter(Collider col)
+    {
+    }
+}

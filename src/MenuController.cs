@@ -1,0 +1,19 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+
+public partial class MenuController : MonoBehaviour
+{
+    public void OnSoundClick(Button soundButton)
+    {
+        isSoundEnabled = !isSoundEnabled;
+        // The icon shows the new state: disabled sprite when sound is now off.
+        soundButton.GetComponent<Image>().sprite = !isSoundEnabled ? soundDisabledSprite : soundEnabledSprite;
+    }
+
+    public void NewGame(int sceneNumber) 
+    {
+        // sceneNumber is a build-settings index.
+        SceneManager.LoadScene(sceneNumber);
+    }
+}

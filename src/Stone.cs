@@ -1,0 +1,22 @@
+using Prime31;
+using UnityEngine;
+
+public partial class Stone : MonoBehaviour {
+
+    public void Take()
+    {
+        // enabled serves as a once-only flag. Activating the raven runs its OnEnable, which spawns
+        // the key.
+        if (enabled)
+        {
+            Raven.SetActive(true);
+            enabled = false;
+            FlurryAnalytics.logEvent("Stone taken");
+        }
+    }
+
+    void OnCollisionEnter(Collision collision)
+    {
+        AudioSource.Play();
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public partial class ThirdLevelTrigger : MonoBehaviour {
+
+    void OnTriggerEnter(Collider collision)
+    {
+        // Same exact-name match as the second-level trigger, but the scene comes from SceneToLoad.
+        if (collision.gameObject.name == TriggerOnBrinningGameObjectName)
+        {
+            UnityEngine.SceneManagement.SceneManager.LoadScene(SceneToLoad);
+        }
+    }
+}
