@@ -1,6 +1,9 @@
 using UnityEngine;
 
 public partial class AIDoorTrigger : MonoBehaviour{
+    public LockedDoor door;
+    private UnityEngine.AI.NavMeshAgent neighbour;
+
     private void Awake() {
         neighbour = GameObject.FindGameObjectWithTag("Neighbour").GetComponent<UnityEngine.AI.NavMeshAgent>();
     }

@@ -1,6 +1,9 @@
 using UnityEngine;
 
 public partial class AIPointOfInterest : MonoBehaviour {
+    public float time;
+    private UnityEngine.AI.NavMeshAgent _neighbour;
+
     void Awake()
     {
         _neighbour = GameObject.FindGameObjectWithTag("Neighbour").GetComponent<UnityEngine.AI.NavMeshAgent>();

@@ -2,6 +2,9 @@ using UnityEngine;
 
 public partial class BackgroundMusic : MonoBehaviour, IEventListener
 {
+    public AudioSource Source;
+    private bool started;
+
     public void AddEventHandlers()
     {
         EventDispatcher.Instance.AddEventHandler("spotted_by_neighbor", OnSpottedByNeighbor);

@@ -2,6 +2,8 @@ using UnityEngine;
 
 public partial class ChaseMusic : MonoBehaviour, IEventListener
 {
+    public AudioSource Source;
+
     public void AddEventHandlers()
     {
         EventDispatcher.Instance.AddEventHandler("spotted_by_neighbor", OnSpottedByEnemy);

@@ -5,6 +5,8 @@ using System.Collections;
 
 public partial class Fade : MonoBehaviour, IEventListener
 {
+    public Image Image;
+
     public void AddEventHandlers()
     {
         EventDispatcher.Instance.AddEventHandler("start_fade_in", OnFadeInStarted);

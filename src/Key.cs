@@ -2,6 +2,8 @@ using UnityEngine;
 
 public partial class Key : MonoBehaviour 
 {
+	public int Code;
+	private AudioSource fallSound;
     
     private void Awake()
     {

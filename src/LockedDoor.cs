@@ -5,6 +5,17 @@ using UnityEngine.SceneManagement;
 
 public partial class LockedDoor : MonoBehaviour 
 {
+	public bool Locked;
+	public bool open;
+	public int Code;
+	public string TAG;
+	public AudioSource Source;
+	public AudioClip UnlockSound, LockedSound, OpenSound, CloseSound;
+	public Transform Hinge;
+	public float OpenAngle, ClosedAngle;
+	public float openingTimeMultiplier = 1f;
+	public NavMeshObstacle NavMeshObstacle;
+
     /// <summary>
     /// The obstacle blocks navigation only while the door is locked.
     /// </summary>
@@ -81,7 +92,7 @@ public partial class LockedDoor : MonoBehaviour
 
 			value += Time.deltaTime;
 			
-			angle.y = open? Mathf.LerpAngle( ClosedAngle, OpenAngle, value ) : Mathf.LerpAngle( OpenAngle, ClosedAngle, value / openingTimeMultiplier );
+			angle.y = open? Mathf.LerpAngle( ClosedAngle, OpenAngle, value / openingTimeMultiplier ) : Mathf.LerpAngle( OpenAngle, ClosedAngle, value / openingTimeMultiplier );
 
 			Hinge.transform.localEulerAngles = angle;
 

@@ -3,6 +3,12 @@ using UnityEngine;
 
 public partial class Mailbox : MonoBehaviour
 {
+    public Transform Root;
+    public bool Opened;
+    public AudioClip OpenSound, CloseSound;
+    public AudioSource Source;
+    public float OpenedXAngle, ClosedXAngle;
+
     /// <summary>
     /// Each call starts a new coroutine with no guard, so a second use mid-animation runs two
     /// rotations on Root at once.

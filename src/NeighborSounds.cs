@@ -2,6 +2,10 @@ using UnityEngine;
 
 public partial class NeighborSounds : MonoBehaviour, IEventListener
 {
+    public AudioSource Source;
+    public AudioClip NeighborSpotted, NeighborLaughing;
+    public AudioClip[] NeighborStopSounds;
+
     public void AddEventHandlers()
     {
         EventDispatcher.Instance.AddEventHandler("spotted_by_neighbor", OnSpottedByNeighbor);

@@ -8,6 +8,16 @@ using Random = UnityEngine.Random;
 
 public partial class NeighbourMovementsController : MonoBehaviour, IEventListener
 {
+    public Transform waypointsRoot;
+    public float WalkSpeed, RunSpeed, maxDistanceToTriggerOnPlayer;
+    private bool IsRunning;
+    private Transform _player;
+    private Animator _anim;
+    private NavMeshAgent _agent;
+    private List<Waypoint> _waypoints = new List<Waypoint>();
+    private float _lastUpdate;
+    private float _speedOfRotation = 2f;
+
     /// <summary>
     /// The player is found once by the "Player" tag. Waypoints are gathered once from
     /// waypointsRoot's children, so waypoints added later are never patrolled.

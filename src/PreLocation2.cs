@@ -7,6 +7,8 @@ using CannibalSimulator;
 
 public partial class PreLocation2 : MonoBehaviour
 {
+    private bool locked;
+
     void Start()
     {
         StartCoroutine(DelayedStart());

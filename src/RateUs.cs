@@ -6,6 +6,13 @@ using System.Net;
 
 public partial class RateUs : MonoBehaviour
 {
+	public string _boxURL, _buttonYesURL, _buttonNoURL, _linkRateUs;
+	public Color _boxTextColor, _buttonTextColor;
+	private static RateUs _instance;
+	private bool _isRate, _internet, _showRate;
+	private GUIStyle _gUIStyleBox = new GUIStyle(), _gUIStyleButtonYes = new GUIStyle(), _gUIStyleButtonNo = new GUIStyle();
+	private WWW wwwBox, wwwButtonYes, wwwButtonNo;
+
 	void Awake()
 	{
 		// Keeps one instance across scene loads; a later copy destroys itself before Start runs,

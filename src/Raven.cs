@@ -2,6 +2,8 @@ using Prime31;
 using UnityEngine;
 
 public partial class Raven : MonoBehaviour {
+    public GameObject KeyPrefab;
+    public Transform PlaceForKey;
 
     /// <summary>
     /// Each enable creates another key at PlaceForKey. It is kinematic with its collider off so it

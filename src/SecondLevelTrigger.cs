@@ -1,6 +1,7 @@
 using UnityEngine;
 
 public partial class SecondLevelTrigger : MonoBehaviour {
+    public string TriggerOnBrinningGameObjectName;
 
     void OnTriggerEnter(Collider collision)
     {

@@ -2,6 +2,9 @@ using Prime31;
 using UnityEngine;
 
 public partial class SecondNote : MonoBehaviour {
+    public Collider TriggerCollider;
+    public GameObject StonePrefab, RavenPrefab;
+    public Transform PlaceForStone, PlaceForRaven;
 
     public void OnTriggerEnter(Collider other)
     {

@@ -2,14 +2,17 @@ using System.Collections;
 using UnityEngine;
 
 using AppodealAds.Unity.Api;
+using CannibalSimulator;
 using UnityEngine.SceneManagement;
 
 public partial class StartSession : MonoBehaviour
 {
+    private bool locked;
+
     void Start()
     {
         StartCoroutine(DelayedStart());
-        // Unlike the level intro, no ad coroutine is started here, so DelayedShowAd never runs.
+        StartCoroutine(DelayedShowAd());
         StartCoroutine(DelayedNextScene());
     }
     

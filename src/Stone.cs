@@ -2,6 +2,8 @@ using Prime31;
 using UnityEngine;
 
 public partial class Stone : MonoBehaviour {
+    public GameObject Raven;
+    public AudioSource AudioSource;
 
     public void Take()
     {

@@ -2,6 +2,11 @@ using UnityEngine;
 
 public partial class Switch : MonoBehaviour
 {
+    public bool On;
+    public Transform Button;
+    public float OffAngle, OnAngle;
+    public GameObject Light;
+
     public void Use()
     {
         // Toggle first; the angle and light below both read the new state.

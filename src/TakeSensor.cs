@@ -1,7 +1,12 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public partial class TakeSensor : MonoBehaviour
 {
+    public Transform Hand;
+    public float _ThrowForce;
+    private List<Transform> _inventory = new List<Transform>();
+
     /// <summary>
     /// At most 4 items are held, and the last one in the list is the one in hand. Default-layer
     /// geometry within 8 units blocks the ray.

@@ -2,6 +2,9 @@ using UnityEngine;
 
 public partial class Television : MonoBehaviour
 {
+  public bool isOn;
+  private AudioSource tvSound;
+
   private void Awake() {
     tvSound = GetComponent<AudioSource>();
   }

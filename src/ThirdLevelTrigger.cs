@@ -1,6 +1,8 @@
 using UnityEngine;
 
 public partial class ThirdLevelTrigger : MonoBehaviour {
+    public string TriggerOnBrinningGameObjectName;
+    public string SceneToLoad;
 
     void OnTriggerEnter(Collider collision)
     {

@@ -2,6 +2,8 @@ using UnityEngine;
 
 public partial class UseSensor : MonoBehaviour
 {
+    public TakeSensor TakeSensor;
+
     /// <summary>
     /// Default geometry within 8 units blocks the ray. A Usable object receives "Use" with the
     /// TakeSensor as its argument, so it can inspect the held item. A missing receiver is allowed.

@@ -4,6 +4,11 @@ using UnityEngine;
 
 public partial class Wardrobe : MonoBehaviour, IEventListener
 {
+    public Transform InsidePlace, OutsidePlace;
+    public float _speedOfRotation = 2f;
+    private bool Inside, _inProgress;
+    private Transform Character;
+
     private void Start()
     {
         AddEventHandlers();
@@ -57,13 +62,20 @@ public partial class Wardrobe : MonoBehaviour, IEventListener
     }
     
     private IEnumerator Enter() {
+        _inProgress = true;
         Inside = true;
-        yield break;
+        EventDispatcher.Instance.Dispatch("neighbor_in_wordrobe");
+        StartCoroutine(RotateTowards(Character, InsidePlace));
+        yield return StartCoroutine(MoveTowards(Character, InsidePlace.position));
+        _inProgress = false;
     }
     
     private IEnumerator Exit() {
+        _inProgress = true;
         Inside = false;
-        yield break;
+        StartCoroutine(RotateTowards(Character, OutsidePlace));
+        yield return StartCoroutine(MoveTowards(Character, OutsidePlace.position));
+        _inProgress = false;
     }
     
     private IEnumerator RotateTowards(Transform obj, Transform target)

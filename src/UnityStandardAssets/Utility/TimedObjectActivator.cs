@@ -6,6 +6,10 @@ namespace UnityStandardAssets.Utility
 {
     public partial class TimedObjectActivator : MonoBehaviour
     {
+        public enum Action { Activate, Deactivate, Destroy, ReloadLevel }
+
+        public Entries entries = new Entries();
+
         /// <summary>
         /// Each entry is dispatched once. The coroutines run on this component, so a pending timer
         /// is dropped if this object is disabled or destroyed first.
@@ -79,12 +83,16 @@ namespace UnityStandardAssets.Utility
         [System.Serializable]
         public partial class Entry
         {
+            public GameObject target;
+            public Action action;
+            public float delay;
         }
 
 
         [System.Serializable]
         public partial class Entries
         {
+            public Entry[] entries;
         }
     }
 }

@@ -1,0 +1,5 @@
+public interface IEventListener
+{
+    void AddEventHandlers();
+    void RemoveEventHandlers();
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Takable : MonoBehaviour
+{
+    public GameObject Root;
+}
