@@ -124,7 +124,9 @@ public static class Scenes
         foreach (var point in waypoints) Object("Waypoint", point, root.transform).AddComponent<Waypoint>();
         var go = Object("Neighbour", position);
         go.tag = "Neighbour";
-        go.AddComponent<NavMeshAgent>().stoppingDistance = 0.5f;
+        var agent = go.AddComponent<NavMeshAgent>();
+        agent.stoppingDistance = 0.5f;
+        agent.speed = 2;
         go.AddComponent<Animator>();
         Box(go, new Vector3(1, 2, 1), true, new Vector3(0, 1, 0));
         var sounds = go.AddComponent<NeighborSounds>();

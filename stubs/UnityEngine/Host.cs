@@ -60,7 +60,7 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             foreach (var c in Live<Component>()) c.Tick();
             Physics.Triggers();
-            foreach (var m in Live<MonoBehaviour>().Where(m => m.live && !m.started)) { m.started = true; m.Call("Start"); }
+            foreach (var m in Live<MonoBehaviour>().Where(m => m.live && !m.begun)) { m.begun = true; m.Call("Start"); }
             foreach (var m in Live<MonoBehaviour>()) if (m.live) m.Call("Update");
             foreach (var i in invokes.Where(i => Time.time >= i.at - 1e-4f).ToList()) { invokes.Remove(i); if (i.owner) i.owner.Call(i.method); }
             foreach (var c in coroutines.ToList()) c.Step();
