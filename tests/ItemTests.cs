@@ -3,174 +3,174 @@ using Xunit;
 
 public class ItemTests : World
 {
-    static Vector3 F = new Vector3(0, 1.7f, 3);
-    Transform C;
-    TakeSensor T => C.GetComponent<TakeSensor>();
-    string L => Log.ToString();
-    void B(System.Action a) => Host.Build(() => { C = Scenes.Player(new Vector3(0, 1, 0)).transform.Find("Camera"); a(); });
-    void Aim(Vector3 p) => C.rotation = Quaternion.LookRotation(p - C.position);
-    void Grab(GameObject g) { Aim(g.transform.position); T.Take(); Host.Frame(); }
-    void U(Vector3 p) { Aim(p); C.GetComponent<UseSensor>().Use(); Host.Frame(); }
-    static GameObject O(string n, string l = "Usable") { var g = Scenes.Object(n, F, null, l); Scenes.Box(g, Vector3.one); return g; }
-    static GameObject K(int c, float x) => Scenes.Key("K" + c, c, new Vector3(x, 1.7f, 2));
-    static Transform In(string n, GameObject g, Vector3 p = default) => Scenes.Object(n, p, g.transform).transform;
+    static Vector3 Ahead = new Vector3(0, 1.7f, 3);
+    Transform Camera;
+    TakeSensor Taker => Camera.GetComponent<TakeSensor>();
+    string Logged => Log.ToString();
+    void Build(System.Action setup) => Host.Build(() => { Camera = Scenes.Player(new Vector3(0, 1, 0)).transform.Find("Camera"); setup(); });
+    void Aim(Vector3 target) => Camera.rotation = Quaternion.LookRotation(target - Camera.position);
+    void Grab(GameObject item) { Aim(item.transform.position); Taker.Take(); Host.Frame(); }
+    void UseAt(Vector3 target) { Aim(target); Camera.GetComponent<UseSensor>().Use(); Host.Frame(); }
+    static GameObject Usable(string name, string layer = "Usable") { var obj = Scenes.Object(name, Ahead, null, layer); Scenes.Box(obj, Vector3.one); return obj; }
+    static GameObject KeyAt(int code, float x) => Scenes.Key("K" + code, code, new Vector3(x, 1.7f, 2));
+    static Transform Child(string name, GameObject parent, Vector3 position = default) => Scenes.Object(name, position, parent.transform).transform;
     static void Floor() => Scenes.Box(Scenes.Object("Floor"), new Vector3(40, 1, 40), false, new Vector3(0, -0.5f, 0));
-    static Switch Sw(GameObject g)
+    static Switch AddSwitch(GameObject obj)
     {
-        var s = g.AddComponent<Switch>();
-        s.Button = In("B", g); s.Light = Scenes.Object("Light"); s.OnAngle = 30;
-        return s;
+        var toggle = obj.AddComponent<Switch>();
+        toggle.Button = Child("B", obj); toggle.Light = Scenes.Object("Light"); toggle.OnAngle = 30;
+        return toggle;
     }
-    static SecondNote N(Vector3 p)
+    static SecondNote NoteAt(Vector3 position)
     {
-        var n = Scenes.Object("Note", p);
-        var s = n.AddComponent<SecondNote>();
-        s.TriggerCollider = Scenes.Box(n, Vector3.one, true);
-        s.PlaceForStone = In("PS", n, new Vector3(0, 0.7f, 3));
-        s.PlaceForRaven = In("PR", n, new Vector3(0, 3, 6));
-        var st = s.StonePrefab = Scenes.Key("Stone", 0, default);
-        Object.DestroyImmediate(st.GetComponent<Key>());
-        st.AddComponent<Stone>().AudioSource = st.GetComponent<AudioSource>();
-        var r = s.RavenPrefab = Scenes.Object("Raven");
-        Scenes.Box(r, Vector3.one * 2);
-        var rv = r.AddComponent<Raven>();
-        rv.PlaceForKey = In("PK", r, new Vector3(0, -1.5f, 0));
-        r.SetActive(false);
-        Host.MakePrefab(rv.KeyPrefab = Scenes.Key("Key", 7, default));
-        Host.MakePrefab(st); Host.MakePrefab(r);
-        return s;
+        var obj = Scenes.Object("Note", position);
+        var note = obj.AddComponent<SecondNote>();
+        note.TriggerCollider = Scenes.Box(obj, Vector3.one, true);
+        note.PlaceForStone = Child("PS", obj, new Vector3(0, 0.7f, 3));
+        note.PlaceForRaven = Child("PR", obj, new Vector3(0, 3, 6));
+        var stone = note.StonePrefab = Scenes.Key("Stone", 0, default);
+        Object.DestroyImmediate(stone.GetComponent<Key>());
+        stone.AddComponent<Stone>().AudioSource = stone.GetComponent<AudioSource>();
+        var ravenObj = note.RavenPrefab = Scenes.Object("Raven");
+        Scenes.Box(ravenObj, Vector3.one * 2);
+        var raven = ravenObj.AddComponent<Raven>();
+        raven.PlaceForKey = Child("PK", ravenObj, new Vector3(0, -1.5f, 0));
+        ravenObj.SetActive(false);
+        Host.MakePrefab(raven.KeyPrefab = Scenes.Key("Key", 7, default));
+        Host.MakePrefab(stone); Host.MakePrefab(ravenObj);
+        return note;
     }
 
     [Fact] // four held, the one before hidden; a fifth is not taken
     public void Take()
     {
-        var k = new GameObject[5];
-        B(() => { for (int i = 0; i < 5; i++) k[i] = K(i, 2 * i - 4); });
-        foreach (var g in k) Grab(g);
-        for (int i = 0; i < 4; i++) Assert.True(k[i].transform.parent == T.Hand && k[i].activeSelf == (i == 3));
-        Assert.Null(k[4].transform.parent);
+        var keys = new GameObject[5];
+        Build(() => { for (int i = 0; i < 5; i++) keys[i] = KeyAt(i, 2 * i - 4); });
+        foreach (var key in keys) Grab(key);
+        for (int i = 0; i < 4; i++) Assert.True(keys[i].transform.parent == Taker.Hand && keys[i].activeSelf == (i == 3));
+        Assert.Null(keys[4].transform.parent);
     }
 
     [Fact]
     public void Throw()
     {
-        GameObject a = null, b = null;
-        B(() => { a = K(1, -2); b = K(2, 2); });
-        Grab(a); Grab(b);
-        C.rotation = Quaternion.identity;
-        T.Throw(); Host.Run(0.2f);
-        Assert.True(b.transform.parent == null && b.transform.position.z > 1.2f && a.activeSelf);
+        GameObject first = null, second = null;
+        Build(() => { first = KeyAt(1, -2); second = KeyAt(2, 2); });
+        Grab(first); Grab(second);
+        Camera.rotation = Quaternion.identity;
+        Taker.Throw(); Host.Run(0.2f);
+        Assert.True(second.transform.parent == null && second.transform.position.z > 1.2f && first.activeSelf);
     }
 
     [Fact] // a miss and a non-Usable hit do nothing
     public void Use()
     {
-        Switch s = null, d = null;
-        B(() => { s = Sw(O("S")); d = Sw(O("D", "Default")); d.transform.position = new Vector3(3, 1.7f, 3); });
-        U(F + Vector3.up * 2); U(d.transform.position);
-        Assert.False(s.On || d.On);
-        U(F); Assert.True(s.On);
+        Switch usable = null, other = null;
+        Build(() => { usable = AddSwitch(Usable("S")); other = AddSwitch(Usable("D", "Default")); other.transform.position = new Vector3(3, 1.7f, 3); });
+        UseAt(Ahead + Vector3.up * 2); UseAt(other.transform.position);
+        Assert.False(usable.On || other.On);
+        UseAt(Ahead); Assert.True(usable.On);
     }
 
     [Fact] // Default geometry ahead blocks take and use
     public void Blocked()
     {
-        GameObject k = null; Switch s = null;
-        B(() => { Scenes.Box(Scenes.Object("Wall", new Vector3(0, 1.7f, 1)), new Vector3(9, 2, 0.2f)); k = K(1, 2); s = Sw(O("S")); });
-        Grab(k); U(F);
-        Assert.True(k.transform.parent == null && !s.On);
+        GameObject key = null; Switch toggle = null;
+        Build(() => { Scenes.Box(Scenes.Object("Wall", new Vector3(0, 1.7f, 1)), new Vector3(9, 2, 0.2f)); key = KeyAt(1, 2); toggle = AddSwitch(Usable("S")); });
+        Grab(key); UseAt(Ahead);
+        Assert.True(key.transform.parent == null && !toggle.On);
     }
 
     [Fact]
     public void LockedDoor()
     {
-        LockedDoor d = null; GameObject k = null;
-        B(() => { d = Scenes.Door(new Vector3(0, 0, 3), 1); k = K(1, 2); });
-        Grab(k); U(F);
-        Assert.Matches("Door plays unlock(.|\n)*door front unlocked", L);
-        Assert.True(!k && !d.Locked && !d.NavMeshObstacle.enabled);
-        Host.Run(0.5f); Assert.InRange(d.Hinge.localEulerAngles.y, 30, 60);
-        Host.Run(0.6f); Assert.Equal(1, d.Hinge.forward.x, 2);
-        U(F); Host.Run(1.1f); Assert.Equal(1, d.Hinge.forward.z, 2);
+        LockedDoor door = null; GameObject key = null;
+        Build(() => { door = Scenes.Door(new Vector3(0, 0, 3), 1); key = KeyAt(1, 2); });
+        Grab(key); UseAt(Ahead);
+        Assert.Matches("Door plays unlock(.|\n)*door front unlocked", Logged);
+        Assert.True(!key && !door.Locked && !door.NavMeshObstacle.enabled);
+        Host.Run(0.5f); Assert.InRange(door.Hinge.localEulerAngles.y, 30, 60);
+        Host.Run(0.6f); Assert.Equal(1, door.Hinge.forward.x, 2);
+        UseAt(Ahead); Host.Run(1.1f); Assert.Equal(1, door.Hinge.forward.z, 2);
     }
 
     [Fact] // a wrong key: locked and kept; the right key deeper is brought forward
     public void DoorKeys()
     {
-        LockedDoor d = null; GameObject a = null, b = null, c = null;
-        B(() => { d = Scenes.Door(new Vector3(0, 0, 3), 1); a = K(2, -2); b = K(1, 2); c = K(3, 4); });
-        Grab(a); U(F);
-        Assert.Matches("Door plays locked(.|\n)*door front locked", L);
-        Assert.True(d.Locked && T.GetCurrentObject() == a);
-        Grab(b); Grab(c); U(F);
-        Assert.True(!d.Locked && !b && c.activeSelf && T.GetCurrentObject() == c);
+        LockedDoor door = null; GameObject wrong = null, right = null, other = null;
+        Build(() => { door = Scenes.Door(new Vector3(0, 0, 3), 1); wrong = KeyAt(2, -2); right = KeyAt(1, 2); other = KeyAt(3, 4); });
+        Grab(wrong); UseAt(Ahead);
+        Assert.Matches("Door plays locked(.|\n)*door front locked", Logged);
+        Assert.True(door.Locked && Taker.GetCurrentObject() == wrong);
+        Grab(right); Grab(other); UseAt(Ahead);
+        Assert.True(!door.Locked && !right && other.activeSelf && Taker.GetCurrentObject() == other);
     }
 
     [Fact]
     public void Drawer()
     {
-        Drawer d = null;
-        B(() => { var g = O("Drawer"); d = g.AddComponent<Drawer>(); d.Root = In("Box", g); d.OpenZ = 0.5f; d.Source = Scenes.Sound(g); d.OpenSound = Scenes.Clip("open"); d.CloseSound = Scenes.Clip("shut"); });
-        U(F); Host.Run(0.6f); Assert.Equal(0.5f, d.Root.localPosition.z);
-        U(F); Host.Run(0.6f); Assert.Equal(0, d.Root.localPosition.z);
-        Assert.Matches("Drawer plays open(.|\n)*Drawer plays shut", L);
+        Drawer drawer = null;
+        Build(() => { var obj = Usable("Drawer"); drawer = obj.AddComponent<Drawer>(); drawer.Root = Child("Box", obj); drawer.OpenZ = 0.5f; drawer.Source = Scenes.Sound(obj); drawer.OpenSound = Scenes.Clip("open"); drawer.CloseSound = Scenes.Clip("shut"); });
+        UseAt(Ahead); Host.Run(0.6f); Assert.Equal(0.5f, drawer.Root.localPosition.z);
+        UseAt(Ahead); Host.Run(0.6f); Assert.Equal(0, drawer.Root.localPosition.z);
+        Assert.Matches("Drawer plays open(.|\n)*Drawer plays shut", Logged);
     }
 
     [Fact]
     public void Mailbox()
     {
-        Mailbox m = null;
-        B(() => { var g = O("Mailbox"); m = g.AddComponent<Mailbox>(); m.Root = In("Lid", g); m.OpenedXAngle = 60; m.Source = Scenes.Sound(g); m.OpenSound = Scenes.Clip("open"); m.CloseSound = Scenes.Clip("shut"); });
-        U(F); Host.Run(0.6f); Assert.Equal(60, m.Root.localEulerAngles.x, 1);
-        U(F); Host.Run(0.6f); Assert.Equal(0, m.Root.localEulerAngles.x, 1);
-        Assert.Matches("Mailbox plays open(.|\n)*Mailbox plays shut", L);
+        Mailbox mailbox = null;
+        Build(() => { var obj = Usable("Mailbox"); mailbox = obj.AddComponent<Mailbox>(); mailbox.Root = Child("Lid", obj); mailbox.OpenedXAngle = 60; mailbox.Source = Scenes.Sound(obj); mailbox.OpenSound = Scenes.Clip("open"); mailbox.CloseSound = Scenes.Clip("shut"); });
+        UseAt(Ahead); Host.Run(0.6f); Assert.Equal(60, mailbox.Root.localEulerAngles.x, 1);
+        UseAt(Ahead); Host.Run(0.6f); Assert.Equal(0, mailbox.Root.localEulerAngles.x, 1);
+        Assert.Matches("Mailbox plays open(.|\n)*Mailbox plays shut", Logged);
     }
 
     [Fact]
     public void LightSwitch()
     {
-        Switch s = null;
-        B(() => s = Sw(O("S")));
-        U(F); Assert.True(s.Light.activeSelf && s.Button.localEulerAngles.x == 30);
-        U(F); Assert.True(!s.Light.activeSelf && s.Button.localEulerAngles.x == 0);
+        Switch toggle = null;
+        Build(() => toggle = AddSwitch(Usable("S")));
+        UseAt(Ahead); Assert.True(toggle.Light.activeSelf && toggle.Button.localEulerAngles.x == 30);
+        UseAt(Ahead); Assert.True(!toggle.Light.activeSelf && toggle.Button.localEulerAngles.x == 0);
     }
 
     [Fact]
     public void Television()
     {
-        AudioSource a = null;
-        B(() => { var g = O("TV"); a = Scenes.Sound(g); g.AddComponent<Television>(); });
-        U(F); Assert.True(a.isPlaying);
-        U(F); Assert.False(a.isPlaying);
+        AudioSource audio = null;
+        Build(() => { var obj = Usable("TV"); audio = Scenes.Sound(obj); obj.AddComponent<Television>(); });
+        UseAt(Ahead); Assert.True(audio.isPlaying);
+        UseAt(Ahead); Assert.False(audio.isPlaying);
     }
 
     [Fact] // two landings, two sounds
     public void KeySound()
     {
-        GameObject k = null;
-        B(() => { Floor(); k = K(1, 5); });
-        for (int i = 0; i < 2; i++) { k.transform.position += Vector3.up; k.GetComponent<Rigidbody>().isKinematic = false; Host.Run(1); }
-        Assert.Equal(3, L.Split("K1 plays").Length);
+        GameObject key = null;
+        Build(() => { Floor(); key = KeyAt(1, 5); });
+        for (int i = 0; i < 2; i++) { key.transform.position += Vector3.up; key.GetComponent<Rigidbody>().isKinematic = false; Host.Run(1); }
+        Assert.Equal(3, Logged.Split("K1 plays").Length);
     }
 
     [Fact] // entered twice, spawns once
     public void Note()
     {
-        SecondNote n = null;
-        B(() => n = N(new Vector3(0, 1, 5)));
-        for (int i = 0; i < 2; i++) { C.parent.position = new Vector3(0, 1, 5); Host.Frame(); C.parent.position = default; Host.Frame(); }
-        Assert.Equal(2, L.Split("note watched").Length);
-        Assert.Equal(1, n.PlaceForStone.childCount);
+        SecondNote note = null;
+        Build(() => note = NoteAt(new Vector3(0, 1, 5)));
+        for (int i = 0; i < 2; i++) { Camera.parent.position = new Vector3(0, 1, 5); Host.Frame(); Camera.parent.position = default; Host.Frame(); }
+        Assert.Equal(2, Logged.Split("note watched").Length);
+        Assert.Equal(1, note.PlaceForStone.childCount);
     }
 
     [Fact]
     public void StoneAndRaven()
     {
-        B(() => { Floor(); N(new Vector3(0, 1, 0)); });
+        Build(() => { Floor(); NoteAt(new Vector3(0, 1, 0)); });
         Host.Frame(); Grab(GameObject.Find("Stone"));
-        var k = GameObject.Find("PK").transform.GetChild(0);
-        T._ThrowForce = 20; Aim(k.position + Vector3.up * 2.5f); T.Throw();
-        Host.Run(2); Assert.Contains("Stone plays", L);
-        Assert.True(k.parent == null && k.position.y < 0.5f && k.GetComponent<AudioSource>().isPlaying);
+        var key = GameObject.Find("PK").transform.GetChild(0);
+        Taker._ThrowForce = 20; Aim(key.position + Vector3.up * 2.5f); Taker.Throw();
+        Host.Run(2); Assert.Contains("Stone plays", Logged);
+        Assert.True(key.parent == null && key.position.y < 0.5f && key.GetComponent<AudioSource>().isPlaying);
     }
 }

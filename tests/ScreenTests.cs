@@ -2,30 +2,31 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading.Tasks;
 using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
-using T = UnityStandardAssets.Utility.TimedObjectActivator;
+using TimedObjectActivator = UnityStandardAssets.Utility.TimedObjectActivator;
 
 public class ScreenTests : World
 {
-    static EventDispatcher D => EventDispatcher.Instance;
+    static EventDispatcher Events => EventDispatcher.Instance;
     static string Scene => SceneManager.GetActiveScene().name;
-    int Count(string s) => Log.ToString().Split(s).Length - 1;
+    int Count(string text) => Log.ToString().Split(text).Length - 1;
     static void At(float z) => GameObject.Find("Character").transform.position = new Vector3(0, 1, z);
 
-    static void Net(bool on, Action a)
+    static void Net(bool online, Action test)
     {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
+        var proxy = new TcpListener(IPAddress.Loopback, 0);
+        proxy.Start();
         var old = WebRequest.DefaultWebProxy;
-        WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)l.LocalEndpoint).Port);
-        if (on) Task.Run(() => { for (;;) using (var c = l.AcceptTcpClient()) { var s = c.GetStream(); s.Read(new byte[9999]); s.Write("HTTP/1.1 200 OK\r\nContent-Length: 2\r\n\r\nok"u8); } });
-        else l.Stop();
-        try { a(); } finally { WebRequest.DefaultWebProxy = old; l.Stop(); }
+        WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)proxy.LocalEndpoint).Port);
+        if (online) Task.Run(() => { for (;;) using (var client = proxy.AcceptTcpClient()) { var stream = client.GetStream(); stream.Read(new byte[9999]); stream.Write("HTTP/1.1 200 OK\r\nContent-Length: 2\r\n\r\nok"u8); } });
+        else proxy.Stop();
+        try { test(); } finally { WebRequest.DefaultWebProxy = old; proxy.Stop(); }
     }
 
     // Zone play/pause/resume, deaf during a chase, chase music on spot, off on loss or catch.
@@ -40,14 +41,14 @@ public class ScreenTests : World
         Assert.False(bg.isPlaying);
         At(0); Host.Frame();
         Assert.True(bg.isPlaying);
-        D.Dispatch("spotted_by_neighbor");
+        Events.Dispatch("spotted_by_neighbor");
         Assert.True(chase.isPlaying && !bg.isPlaying);
         At(-10); Host.Frame(); At(0); Host.Frame();
         Assert.Equal(1, Count("BackgroundMusic resumes"));
-        D.Dispatch("lost_player"); Host.Frame();
+        Events.Dispatch("lost_player"); Host.Frame();
         Assert.False(chase.isPlaying);
         Assert.Equal(2, Count("BackgroundMusic resumes"));
-        D.Dispatch("spotted_by_neighbor"); D.Dispatch("player_catched");
+        Events.Dispatch("spotted_by_neighbor"); Events.Dispatch("player_catched");
         Assert.False(chase.isPlaying);
     }
 
@@ -55,8 +56,8 @@ public class ScreenTests : World
     public void NeighbourVoice()
     {
         Load("Location1");
-        var s = Find<AudioSource>("Neighbour");
-        string Say(string e) { D.Dispatch(e); Assert.True(s.isPlaying); return s.clip.name; }
+        var voice = Find<AudioSource>("Neighbour");
+        string Say(string evt) { Events.Dispatch(evt); Assert.True(voice.isPlaying); return voice.clip.name; }
         Assert.Equal("spotted line", Say("spotted_by_neighbor"));
         Assert.Equal("laugh", Say("player_catched"));
         Assert.Contains(Say("neighbor_stop_sound"), new[] { "hum", "cough" });
@@ -98,14 +99,14 @@ public class ScreenTests : World
     public void Menu()
     {
         Load("Menu");
-        var m = Find<MenuController>("Menu");
-        var b = Find<Button>("SoundButton");
-        var i = Find<Image>("SoundButton");
-        m.OnSoundClick(b);
-        Assert.Equal((0f, "sound off"), (AudioListener.volume, i.sprite.name));
-        m.OnSoundClick(b);
-        Assert.Equal((1f, "sound on"), (AudioListener.volume, i.sprite.name));
-        m.NewGame(2); Host.Frame();
+        var menu = Find<MenuController>("Menu");
+        var button = Find<Button>("SoundButton");
+        var image = Find<Image>("SoundButton");
+        menu.OnSoundClick(button);
+        Assert.Equal((0f, "sound off"), (AudioListener.volume, image.sprite.name));
+        menu.OnSoundClick(button);
+        Assert.Equal((1f, "sound on"), (AudioListener.volume, image.sprite.name));
+        menu.NewGame(2); Host.Frame();
         Assert.Equal("Location1", Scene);
     }
 
@@ -149,14 +150,14 @@ public class ScreenTests : World
     [Fact]
     public void FacebookActivation()
     {
-        typeof(FB).GetField("facebook", (System.Reflection.BindingFlags)40).SetValue(null, null);
-        void Fb() => Host.Build(() => Scenes.Object("F").AddComponent<facebook_analytics>());
-        Fb();
+        typeof(FB).GetField("facebook", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        void AddAnalytics() => Host.Build(() => Scenes.Object("F").AddComponent<facebook_analytics>());
+        AddAnalytics();
         Assert.Equal(0, Count("ActivateApp"));
         Host.Frame();
         Assert.True(FB.IsInitialized);
         Assert.Equal(1, Count("ActivateApp"));
-        Fb();
+        AddAnalytics();
         Assert.Equal(2, Count("ActivateApp"));
         Assert.Equal(1, Count("stand-in SDK"));
     }
@@ -164,43 +165,43 @@ public class ScreenTests : World
     [Fact]
     public void GraphReply()
     {
-        GraphResult G(string json)
+        GraphResult Reply(string json)
         {
-            var p = Path.GetTempFileName();
-            if (json == null) File.Delete(p); else File.WriteAllText(p, json);
-            var r = new GraphResult(new WWW("file://" + p));
-            File.Delete(p);
-            return r;
+            var path = Path.GetTempFileName();
+            if (json == null) File.Delete(path); else File.WriteAllText(path, json);
+            var result = new GraphResult(new WWW("file://" + path));
+            File.Delete(path);
+            return result;
         }
-        var g = G("{\"id\":7}");
-        Assert.Equal(7L, g.ResultDictionary["id"]);
-        Assert.NotNull(g.Texture);
-        g = G("[1,2]");
-        Assert.Equal(2, g.ResultList.Count);
-        Assert.Null(g.ResultDictionary);
-        g = G(null);
-        Assert.NotNull(g.Error);
-        Assert.Null(g.Texture);
+        var reply = Reply("{\"id\":7}");
+        Assert.Equal(7L, reply.ResultDictionary["id"]);
+        Assert.NotNull(reply.Texture);
+        reply = Reply("[1,2]");
+        Assert.Equal(2, reply.ResultList.Count);
+        Assert.Null(reply.ResultDictionary);
+        reply = Reply(null);
+        Assert.NotNull(reply.Error);
+        Assert.Null(reply.Texture);
     }
 
     [Fact]
     public void TimedActivator()
     {
         Load("End");
-        GameObject a = null, b = null, c = null;
-        T.Entry E(GameObject g, int x, float d) => new T.Entry { target = g, action = (T.Action)x, delay = d };
+        GameObject shown = null, hidden = null, removed = null;
+        TimedObjectActivator.Entry Entry(GameObject target, TimedObjectActivator.Action action, float delay) => new TimedObjectActivator.Entry { target = target, action = action, delay = delay };
         Host.Build(() =>
         {
-            a = Scenes.Object("A");
-            a.SetActive(false);
-            b = Scenes.Object("B");
-            c = Scenes.Object("C");
-            Scenes.Object("T").AddComponent<T>().entries.entries = new[] { E(a, 0, 1), E(b, 1, 1), E(c, 2, 1), E(null, 3, 2) };
+            shown = Scenes.Object("A");
+            shown.SetActive(false);
+            hidden = Scenes.Object("B");
+            removed = Scenes.Object("C");
+            Scenes.Object("T").AddComponent<TimedObjectActivator>().entries.entries = new[] { Entry(shown, TimedObjectActivator.Action.Activate, 1), Entry(hidden, TimedObjectActivator.Action.Deactivate, 1), Entry(removed, TimedObjectActivator.Action.Destroy, 1), Entry(null, TimedObjectActivator.Action.ReloadLevel, 2) };
         });
         Host.Run(0.9f);
-        Assert.True(!a.activeSelf && b.activeSelf && c);
+        Assert.True(!shown.activeSelf && hidden.activeSelf && removed);
         Host.Run(0.2f);
-        Assert.True(a.activeSelf && !b.activeSelf && !c);
+        Assert.True(shown.activeSelf && !hidden.activeSelf && !removed);
         Host.Run(1);
         Assert.Equal(2, Count("\"End\" loaded"));
     }
