@@ -69,7 +69,7 @@ namespace UnityEngine
             tap = null;
         }
 
-        static List<T> Live<T>() => objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToList();
+        internal static List<T> Live<T>() => objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToList();
 
         static void LoadPending()
         {

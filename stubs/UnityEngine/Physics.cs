@@ -102,7 +102,7 @@ namespace UnityEngine
     {
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
-        internal static List<Collider> Live() => Host.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Collider>()).Where(c => c.enabled).ToList();
+        internal static List<Collider> Live() => Host.Live<Collider>().Where(c => c.enabled).ToList();
 
         internal static void Send(GameObject target, string message, object argument)
         {
@@ -195,7 +195,7 @@ namespace UnityEngine.AI
         public bool CalculatePath(Vector3 targetPosition, NavMeshPath path)
         {
             Vector3 from = transform.position;
-            return !Host.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<NavMeshObstacle>()).Any(o =>
+            return !Host.Live<NavMeshObstacle>().Any(o =>
             {
                 var cross = Physics.Cross(from, targetPosition - from, o.transform.position + o.center - o.size / 2, o.transform.position + o.center + o.size / 2);
                 return o.enabled && cross != null && cross.Value.exit >= 0 && cross.Value.enter <= 1;
