@@ -110,8 +110,9 @@ namespace UnityEngine
         }
 
         /// <summary>The distances along the line at which it enters and leaves the box, or null where it misses.</summary>
-        internal static (float enter, float exit)? Cross(Vector3 origin, Vector3 direction, Vector3 min, Vector3 max)
+        internal static (float enter, float exit)? Cross(Vector3 origin, Vector3 direction, Vector3 middle, Vector3 size)
         {
+            Vector3 min = middle - size / 2, max = middle + size / 2;
             float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
             for (int i = 0; i < 3; i++)
             {
@@ -134,7 +135,7 @@ namespace UnityEngine
             foreach (var c in Live())
             {
                 if ((layerMask & 1 << c.gameObject.layer) == 0 || c.isTrigger && queryTriggerInteraction == QueryTriggerInteraction.Ignore) continue;
-                var cross = Cross(origin, direction.normalized, c.Min, c.Max);
+                var cross = Cross(origin, direction.normalized, c.transform.position + c.center, c.size);
                 if (cross != null && cross.Value.enter >= 0 && cross.Value.enter <= hit.distance)
                     hit = new RaycastHit { collider = c, distance = cross.Value.enter };
             }
@@ -197,7 +198,7 @@ namespace UnityEngine.AI
             Vector3 from = transform.position;
             return !Host.Live<NavMeshObstacle>().Any(o =>
             {
-                var cross = Physics.Cross(from, targetPosition - from, o.transform.position + o.center - o.size / 2, o.transform.position + o.center + o.size / 2);
+                var cross = Physics.Cross(from, targetPosition - from, o.transform.position + o.center, o.size);
                 return o.enabled && cross != null && cross.Value.exit >= 0 && cross.Value.enter <= 1;
             });
         }
