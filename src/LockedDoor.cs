@@ -65,7 +65,7 @@ public partial class LockedDoor : MonoBehaviour
             return;
 		}
 
-		Source.clip = open? OpenSound : CloseSound;
+		Source.clip = open? CloseSound : OpenSound;
         // The unlock sound overrides the open or close sound.
         if (unlocking)
             Source.clip = UnlockSound;

@@ -87,7 +87,7 @@ public partial class NeighbourMovementsController : MonoBehaviour, IEventListene
 
     void UpdateAnimator()
     {
-        _anim.SetFloat("Speed", Mathf.Abs(_agent.velocity.z));
+        _anim.SetFloat("Speed", _agent.velocity.magnitude);
     }
 
     void UpdateTarget()
@@ -253,7 +253,7 @@ public partial class NeighbourMovementsController : MonoBehaviour, IEventListene
         float t = 0f;
         while (t < 1)
         {
-            obj.position = Vector3.Slerp(obj.position, position, t);
+            obj.position = Vector3.Lerp(obj.position, position, t);
 
             // At a rate of 1.0 the move lasts about one second.
             t += Time.deltaTime * 1.0f;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.IO;
 using System.Net;
+using System.Threading.Tasks;
 
 public partial class RateUs : MonoBehaviour
 {
@@ -40,17 +41,20 @@ public partial class RateUs : MonoBehaviour
 		_isRate = PlayerPrefs.GetInt("RateUs")==2;
 
 		// GetHtmlFromUri returns "" on any exception or non-2xx status, so empty means no
-		// connection; this call blocks Start until the request finishes.
-		if(GetHtmlFromUri("http://google.com")=="")
+		// connection; the request runs on a worker thread so that Start does not wait for it.
+		Task.Run(() =>
 		{
-			Debug.Log("Connection Not Found");
-		}
-		else
-		{
-			Debug.Log("Connection Found");
+			if(GetHtmlFromUri("http://google.com")=="")
+			{
+				Debug.Log("Connection Not Found");
+			}
+			else
+			{
+				Debug.Log("Connection Found");
 
-			_internet=true;
-		}
+				_internet=true;
+			}
+		});
 
 		StartCoroutine(CreateBox());
 		StartCoroutine(CreateButtonYes());

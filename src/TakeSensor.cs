@@ -75,6 +75,9 @@ public partial class TakeSensor : MonoBehaviour
                 {
                     _inventory[i] = obj.transform;
                     _inventory[_inventory.Count - 1] = go.transform;
+                    obj.SetActive(false);
+                    go.SetActive(true);
+                    break;
                 }
            }
         }

@@ -92,6 +92,8 @@ public class ItemTests : World
         Host.Run(0.5f); Assert.InRange(door.Hinge.localEulerAngles.y, 30, 60);
         Host.Run(0.6f); Assert.Equal(1, door.Hinge.forward.x, 2);
         UseAt(Ahead); Host.Run(1.1f); Assert.Equal(1, door.Hinge.forward.z, 2);
+        door.openingTimeMultiplier = 2; UseAt(Ahead);
+        Host.Run(1); Assert.InRange(door.Hinge.localEulerAngles.y, 30, 60);
     }
 
     [Fact] // a wrong key: locked and kept; the right key deeper is brought forward
@@ -104,6 +106,15 @@ public class ItemTests : World
         Assert.True(door.Locked && Taker.GetCurrentObject() == wrong);
         Grab(right); Grab(other); UseAt(Ahead);
         Assert.True(!door.Locked && !right && other.activeSelf && Taker.GetCurrentObject() == other);
+    }
+
+    [Fact] // of two matching keys the first comes forward, shown, and the held key is hidden
+    public void MatchingKeys()
+    {
+        LockedDoor door = null; GameObject first = null, second = null, held = null;
+        Build(() => { door = Scenes.Door(new Vector3(0, 0, 3), 1); first = KeyAt(1, -2); second = KeyAt(1, 0); held = KeyAt(2, 2); });
+        Grab(first); Grab(second); Grab(held); UseAt(Ahead);
+        Assert.True(!door.Locked && !first && second.activeSelf && !held.activeSelf && Taker.GetCurrentObject() == second);
     }
 
     [Fact]

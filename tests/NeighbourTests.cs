@@ -29,9 +29,12 @@ public class NeighbourTests : World
         float z = Agent.destination.z;
         Assert.Equal(10, Math.Abs(z));
         Assert.True(Animator.GetFloat("Speed") > 0);
-        Assert.Equal(Math.Abs(Agent.velocity.z), Animator.GetFloat("Speed"));
+        Assert.Equal(Agent.velocity.magnitude, Animator.GetFloat("Speed"));
         Host.Run(5.5f);
         Assert.Equal(-z, Agent.destination.z);
+        neighbour.transform.position = Point(-10, -z);
+        Host.Run(0.1f);
+        Assert.Equal(2, Animator.GetFloat("Speed"), 2);
     }
 
     [Fact]

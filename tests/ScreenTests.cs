@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using Facebook.Unity;
 using UnityEngine;
@@ -18,13 +19,18 @@ public class ScreenTests : World
     int Count(string text) => Log.ToString().Split(text).Length - 1;
     static void At(float z) => GameObject.Find("Character").transform.position = new Vector3(0, 1, z);
 
-    static void Net(bool online, Action test)
+    readonly ManualResetEventSlim answer = new ManualResetEventSlim();
+
+    // The connection check runs on a worker thread; this waits for its log line.
+    void Checked(int times) { for (int i = 0; i < 300 && Count("Connection") < times; i++) Thread.Sleep(10); }
+
+    void Net(bool online, Action test)
     {
         var proxy = new TcpListener(IPAddress.Loopback, 0);
         proxy.Start();
         var old = WebRequest.DefaultWebProxy;
         WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)proxy.LocalEndpoint).Port);
-        if (online) Task.Run(() => { for (;;) using (var client = proxy.AcceptTcpClient()) { var stream = client.GetStream(); stream.Read(new byte[9999]); stream.Write("HTTP/1.1 200 OK\r\nContent-Length: 2\r\n\r\nok"u8); } });
+        if (online) Task.Run(() => { for (;;) using (var client = proxy.AcceptTcpClient()) { var stream = client.GetStream(); stream.Read(new byte[9999]); answer.Wait(3000); stream.Write("HTTP/1.1 200 OK\r\nContent-Length: 2\r\n\r\nok"u8); } });
         else proxy.Stop();
         try { test(); } finally { WebRequest.DefaultWebProxy = old; proxy.Stop(); }
     }
@@ -110,11 +116,15 @@ public class ScreenTests : World
         Assert.Equal("Location1", Scene);
     }
 
-    // One instance across scenes; pause at 20 s; No asks again 20 s later; Yes opens and is remembered.
+    // Start does not wait for a slow answer; one instance across scenes; pause at 20 s; No asks again
+    // 20 s later; Yes opens and is remembered.
     [Fact]
     public void RateUsPrompt() => Net(true, () =>
     {
-        Load("Start"); Host.Run(9); Load("Start");
+        Load("Start");
+        Assert.Equal(0, Count("Connection"));
+        answer.Set(); Checked(1);
+        Host.Run(9); Load("Start");
         Assert.Equal(1, Count("Connection Found"));
         Host.Run(10);
         Assert.Equal(1f, Time.timeScale);
@@ -127,14 +137,14 @@ public class ScreenTests : World
         Host.Tap(640, 350); Host.Frame();
         Assert.Contains("open URL market://details?id=com.example.stealth", Log.ToString());
         Assert.Equal(1f, Time.timeScale);
-        Host.Reset(); Scenes.Register(); Load("Start"); Host.Run(21);
+        Host.Reset(); Scenes.Register(); Load("Start"); Checked(2); Host.Run(21);
         Assert.Equal(1f, Time.timeScale);
     });
 
     [Fact]
     public void RateUsOffline() => Net(false, () =>
     {
-        Load("Start"); Host.Run(21);
+        Load("Start"); Checked(1); Host.Run(21);
         Assert.Contains("Connection Not Found", Log.ToString());
         Assert.Equal(1f, Time.timeScale);
     });

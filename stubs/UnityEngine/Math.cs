@@ -112,7 +112,6 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Clamp01(float t) => Math.Clamp(t, 0f, 1f);
-        public static float Abs(float f) => Math.Abs(f);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 
         /// <summary>Lerp that takes the shorter way around 360 degrees.</summary>
