@@ -73,11 +73,11 @@ public partial class NeighbourMovementsController : MonoBehaviour, IEventListene
         
         UpdateAnimator();
 
-        // maxSpeed is an interval in seconds, not a speed. The player check runs only once 0.1 s
-        // have passed since the last retarget. remainingDistance is Infinity while the path is
-        // unknown, and that is excluded so a pending path never counts as arrival.
-        float maxSpeed = 0.1f;
-        if ((_lastUpdate > maxSpeed && IsPlayerNear()) ||
+        // The player check runs only once 0.1 s have passed since the last retarget.
+        // remainingDistance is Infinity while the path is unknown, and that is excluded so a
+        // pending path never counts as arrival.
+        float checkInterval = 0.1f;
+        if ((_lastUpdate > checkInterval && IsPlayerNear()) ||
             (_agent.remainingDistance != float.PositiveInfinity &&
              _agent.remainingDistance <= _agent.stoppingDistance))
         {
@@ -170,18 +170,18 @@ public partial class NeighbourMovementsController : MonoBehaviour, IEventListene
     /// </summary>
     bool IsPlayerNear()
     {
-        bool distance = Vector3.Distance(transform.position, _player.position) < maxDistanceToTriggerOnPlayer;
-        bool raycast = false;
+        bool inRange = Vector3.Distance(transform.position, _player.position) < maxDistanceToTriggerOnPlayer;
+        bool seen = false;
 
         RaycastHit hit;
-        if (distance && !IsRunning &&
+        if (inRange && !IsRunning &&
             Physics.Raycast(transform.position + Vector3.up * 3f, transform.forward, out hit,
                 50f, LayerMask.GetMask("Default", "Player"), QueryTriggerInteraction.Collide))
         {
-            raycast = hit.transform.tag == "Player";
+            seen = hit.transform.tag == "Player";
         }
 
-        return distance && (raycast || IsRunning);
+        return inRange && (seen || IsRunning);
     }
 
     float DistanceToPlayer()
