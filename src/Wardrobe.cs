@@ -80,17 +80,17 @@ public partial class Wardrobe : MonoBehaviour, IEventListener
     
     private IEnumerator RotateTowards(Transform obj, Transform target)
     {
-        var fromQuat = target.rotation;
+        var targetRotation = target.rotation;
         var t = 0f;
         while (t < 1f)
         {
             // Slerp from the current rotation each frame eases out, reaching the target well
             // before t hits 1; the final assignment snaps it exactly.
-            obj.rotation = Quaternion.Slerp(obj.rotation, fromQuat, t);
+            obj.rotation = Quaternion.Slerp(obj.rotation, targetRotation, t);
             t += Time.deltaTime * _speedOfRotation;
             yield return new WaitForEndOfFrame();
         }
-        obj.rotation = fromQuat;
+        obj.rotation = targetRotation;
     }
     
     private IEnumerator MoveTowards(Transform obj, Vector3 position) {
