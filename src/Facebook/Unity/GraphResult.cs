@@ -26,15 +26,15 @@ namespace Facebook.Unity
         {
             if (!string.IsNullOrEmpty(rawResult))
             {
-                object obj2 = Json.Deserialize(base.RawResult);
-                IDictionary<string, object> dictionary = obj2 as IDictionary<string, object>;
+                object deserialized = Json.Deserialize(base.RawResult);
+                IDictionary<string, object> dictionary = deserialized as IDictionary<string, object>;
                 if (dictionary != null)
                 {
                     this.ResultDictionary = dictionary;
                 }
                 else
                 {
-                    IList<object> list = obj2 as IList<object>;
+                    IList<object> list = deserialized as IList<object>;
                     if (list != null)
                     {
                         this.ResultList = list;
