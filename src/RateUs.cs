@@ -94,7 +94,7 @@ public partial class RateUs : MonoBehaviour
 
 	IEnumerator CreateBox()
 	{
-		using(WWW wwwRequest = wwwBox = new WWW(_boxURL))
+		using(wwwBox = new WWW(_boxURL))
 		{
 			yield return wwwBox;
 
@@ -113,7 +113,7 @@ public partial class RateUs : MonoBehaviour
 
 	IEnumerator CreateButtonYes()
 	{
-		using(WWW wwwRequest = wwwButtonYes = new WWW(_buttonYesURL))
+		using(wwwButtonYes = new WWW(_buttonYesURL))
 		{
 			yield return wwwButtonYes;
 
@@ -132,7 +132,7 @@ public partial class RateUs : MonoBehaviour
 
 	IEnumerator CreateButtonNo()
 	{
-		using(WWW wwwRequest = wwwButtonNo = new WWW(_buttonNoURL))
+		using(wwwButtonNo = new WWW(_buttonNoURL))
 		{
 			yield return wwwButtonNo;
 
