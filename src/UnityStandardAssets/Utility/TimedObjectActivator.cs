@@ -72,9 +72,7 @@ namespace UnityStandardAssets.Utility
             yield return new WaitForSeconds(entry.delay);
 
             // reload the level
-#pragma warning disable CS0618 // Type or member is obsolete
             SceneManager.LoadScene(SceneManager.GetActiveScene().name);
-#pragma warning restore CS0618 // Type or member is obsolete
         }
 
         // a class for allowing the
