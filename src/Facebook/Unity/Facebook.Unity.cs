@@ -11,9 +11,9 @@ namespace Facebook.Unity
             {
                 // The instance is published before the loaded callback so the callback can use FB.
                 // Only this component is destroyed, not its GameObject.
-                global::Facebook.Unity.FB.facebook = FBGameObject.Facebook;
-                global::Facebook.Unity.FB.OnDLLLoadedDelegate();
-                global::Facebook.Unity.FB.LogVersion();
+                FB.facebook = FBGameObject.Facebook;
+                FB.OnDLLLoadedDelegate();
+                FB.LogVersion();
                 UnityEngine.Object.Destroy(this);
             }
         }
